@@ -1,0 +1,16 @@
+namespace ZombieHunter
+{
+    /// <summary>
+    /// Kinds of pickup items; mixed casing is part of the member names.
+    /// </summary>
+    public enum PickUpType
+    {
+        doubleClip,
+
+        Revolver,
+
+        money,
+
+        SemiAutoScope,
+    }
+}
