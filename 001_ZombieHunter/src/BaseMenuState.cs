@@ -285,7 +285,7 @@ namespace ZombieHunter
             // 1280x720 panel is made.
             if (texture == null)
             {
-                texture = new Texture2D(GraphicsDevice, menuSize.X, menuSize.Y, 1, TextureUsage.None, SurfaceFormat.Color);
+                texture = new Texture2D(GraphicsDevice, menuSize.X, menuSize.Y, false, SurfaceFormat.Color);
                 uint[] data = new uint[menuSize.X * menuSize.Y];
                 for (int i = 0; i < data.Length; i++)
                 {

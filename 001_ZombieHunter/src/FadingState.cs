@@ -110,8 +110,7 @@ namespace ZombieHunter
         public override void Draw(GameTime gameTime)
         {
             // Alpha blending is needed so the fading overlay lets the scene show through.
-            GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             Vector4 drawColor = color.ToVector4();
             drawColor.W = fadeAmount;
@@ -194,7 +193,7 @@ namespace ZombieHunter
             // A white texture the size of the viewport lets the draw color alone set the fade
             // tint.
             Texture2D fade = new Texture2D(
-                GraphicsDevice, width, height, 1, TextureUsage.None, SurfaceFormat.Color);
+                GraphicsDevice, width, height, false, SurfaceFormat.Color);
             int numPixels = width * height;
             Color[] data = new Color[numPixels];
 

@@ -31,7 +31,7 @@ namespace ZombieHunter
         {
             // The strip is the full viewport width and 150 pixels tall, and it is sized once at
             // load, so a later viewport change leaves it at the old width.
-            backgroundTexture = new Texture2D(GraphicsDevice, GraphicsDevice.Viewport.Width, 150, 1, TextureUsage.None, SurfaceFormat.Color);
+            backgroundTexture = new Texture2D(GraphicsDevice, GraphicsDevice.Viewport.Width, 150, false, SurfaceFormat.Color);
 
             uint[] pixels = new uint[GraphicsDevice.Viewport.Width * 150];
 

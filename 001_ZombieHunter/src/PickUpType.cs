@@ -5,9 +5,9 @@ namespace ZombieHunter
     /// </summary>
     public enum PickUpType
     {
-        doubleClip,
+        WideClip,
 
-        Revolver,
+        Health,
 
         money,
 

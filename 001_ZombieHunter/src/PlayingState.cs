@@ -1415,10 +1415,8 @@ namespace ZombieHunter
 
             Matrix identity = Matrix.Identity;
 
-            GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            GraphicsDevice.RenderState.AlphaTestEnable = false;
-            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            GraphicsDevice.RenderState.DepthBufferEnable = true;
+            GraphicsDevice.BlendState = BlendState.Opaque;
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
             // The clear colour of 0.1 grey matches the fog colour, so distant geometry fades into
             // the background.
             GraphicsDevice.Clear(new Color(new Vector3(.1f)));
@@ -1885,11 +1883,11 @@ namespace ZombieHunter
             // Render the skinned mesh.
             foreach (ModelMesh mesh in sprite.Model.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    effect.Parameters["Bones"].SetValue(bones);
-                    effect.Parameters["View"].SetValue(view);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    effect.SetBoneTransforms(bones);
+                    effect.View = view;
+                    effect.Projection = projection;
                 }
 
                 mesh.Draw();

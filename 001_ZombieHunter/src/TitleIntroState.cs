@@ -252,12 +252,10 @@ namespace ZombieHunter
         public override void Draw(GameTime gameTime)
         {
             // Clear our graphics device.
-            GraphicsDevice.RenderState.AlphaBlendEnable = false;
+            GraphicsDevice.BlendState = BlendState.Opaque;
             // The sprite batch from the previous frame leaves alpha blending on and depth off; the
             // 3D model needs them reset or it draws with broken depth.
-            GraphicsDevice.RenderState.AlphaTestEnable = false;
-            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            GraphicsDevice.RenderState.DepthBufferEnable = true;
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
             GraphicsDevice.Clear(new Color(new Vector3(0.1f)));
             
             Matrix world = Matrix.Identity;

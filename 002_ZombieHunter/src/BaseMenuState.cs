@@ -228,7 +228,7 @@ namespace ZombieHunter
             // With no background supplied, a solid opaque black texture of the menu size is built.
             if (texture == null)
             {
-                texture = new Texture2D(GraphicsDevice, menuSize.X, menuSize.Y, 1, TextureUsage.None, SurfaceFormat.Color);
+                texture = new Texture2D(GraphicsDevice, menuSize.X, menuSize.Y, false, SurfaceFormat.Color);
                 uint[] data = new uint[menuSize.X * menuSize.Y];
                 for (int i = 0; i < data.Length; i++)
                     data[i] = new Color(0f, 0f, 0f, 1f).PackedValue;

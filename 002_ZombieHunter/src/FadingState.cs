@@ -122,8 +122,7 @@ namespace ZombieHunter
         {
             // Alpha blending is set so fadeTexture's alpha from fadeAmount darkens or tints the
             // screen behind it.
-            base.GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
-            base.GraphicsDevice.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            base.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             Vector4 oldFadeColor = color.ToVector4();
             // Only alpha changes over time; RGB comes from the Color property set by the caller.
@@ -197,7 +196,7 @@ namespace ZombieHunter
         Texture2D CreateFadeTexture(int width, int height)
         {
             Texture2D texture = new Texture2D(base.GraphicsDevice, width, height,
-                                              1, TextureUsage.None,
+                                              false,
                                               SurfaceFormat.Color);
 
             int totalSquares = width * height;

@@ -411,7 +411,7 @@ namespace ZombieHunter
                         XmlReaderSettings settings = new XmlReaderSettings();
                         // DTD processing and external resolution are disabled, so the parser never
                         // fetches or expands outside content while reading the file.
-                        settings.ProhibitDtd = true;
+                        settings.DtdProcessing = DtdProcessing.Prohibit;
                         settings.XmlResolver = null;
                         XmlReader reader = XmlReader.Create(stream, settings);
                         entries = (HighScoreData)serializer.Deserialize(reader);

@@ -27,8 +27,7 @@ namespace ZombieHunter
         {
             // create a background texture
             backgroundTexture = new Texture2D(GraphicsDevice,
-                GraphicsDevice.Viewport.Width, 150, 1,
-                TextureUsage.None, SurfaceFormat.Color);
+                GraphicsDevice.Viewport.Width, 150, false, SurfaceFormat.Color);
 
             // One packed colour per pixel: viewport width times the 150-row band height.
             uint[] colorData = new uint[

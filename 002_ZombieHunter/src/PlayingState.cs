@@ -1317,10 +1317,8 @@ namespace ZombieHunter
         public override void Draw(GameTime gameTime)
         {
             Matrix world = Matrix.Identity;
-            GraphicsDevice.RenderState.AlphaBlendEnable = false;
-            GraphicsDevice.RenderState.AlphaTestEnable = false;
-            GraphicsDevice.RenderState.DepthBufferWriteEnable = true;
-            GraphicsDevice.RenderState.DepthBufferEnable = true;
+            GraphicsDevice.BlendState = BlendState.Opaque;
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
             GraphicsDevice.Clear(new Color(new Vector3(0.1f)));
             drawingScene = true;
             DrawObject(level.LevelModel, ref world, OurGame.Camera.Projection, OurGame.Camera.View, true);
@@ -1687,13 +1685,12 @@ namespace ZombieHunter
 
             foreach (ModelMesh mesh in sprite.Model.Meshes)
             {
-                foreach (Effect effect in mesh.Effects)
+                foreach (SkinnedEffect effect in mesh.Effects)
                 {
-                    // The skinned effect must expose Bones, View and Projection parameters, or
-                    // indexing throws.
-                    effect.Parameters["Bones"].SetValue(bones);
-                    effect.Parameters["View"].SetValue(view);
-                    effect.Parameters["Projection"].SetValue(projection);
+                    // Every mesh must be built with SkinnedEffect, or the cast throws.
+                    effect.SetBoneTransforms(bones);
+                    effect.View = view;
+                    effect.Projection = projection;
                 }
 
                 mesh.Draw();

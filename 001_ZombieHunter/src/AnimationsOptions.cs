@@ -1,10 +1,10 @@
 namespace ZombieHunter
 {
-    #region Enum AnimationType
+    #region Enum AnimationsOptions
     /// <summary>
     /// Animation clips a character can play; order matters if values index clip tables.
     /// </summary>
-    public enum AnimationType
+    public enum AnimationsOptions
     {
         Idle,
         Walk1,

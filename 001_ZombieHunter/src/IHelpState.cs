@@ -1,0 +1,8 @@
+using XELibrary;
+
+namespace ZombieHunter
+{
+    public interface IHelpState : IGameState
+    {
+    }
+}

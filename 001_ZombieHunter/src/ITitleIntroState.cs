@@ -1,0 +1,8 @@
+using XELibrary;
+
+namespace ZombieHunter
+{
+    public interface ITitleIntroState : IGameState
+    {
+    }
+}

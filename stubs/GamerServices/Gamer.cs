@@ -1,0 +1,79 @@
+// Stand-in for the console's gamer services (Microsoft.Xna.Framework.GamerServices), which
+// MonoGame lacks: one local profile, never signed in to LIVE.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.Xna.Framework.GamerServices
+{
+    public enum GamerPresenceMode
+    {
+        None,
+        StartMenu,
+        InTitleIntro
+    }
+
+    public enum MessageBoxIcon
+    {
+        None,
+        Alert,
+        Warning
+    }
+
+    public class GamerPresence
+    {
+        public GamerPresenceMode PresenceMode { get; set; }
+    }
+
+    public class GamerPrivileges
+    {
+        public bool AllowPurchaseContent { get; internal set; }
+    }
+
+    public class GameDefaults
+    {
+        public bool InvertYAxis { get; internal set; }
+    }
+
+    public class SignedInEventArgs : EventArgs
+    {
+        public SignedInEventArgs(SignedInGamer gamer)
+        {
+            Gamer = gamer;
+        }
+
+        public SignedInGamer Gamer { get; private set; }
+    }
+
+    public abstract class Gamer
+    {
+        public string Gamertag { get; protected set; }
+
+        public static SignedInGamerCollection SignedInGamers { get; } = new SignedInGamerCollection();
+    }
+
+    public class SignedInGamer : Gamer
+    {
+        internal SignedInGamer(string gamertag, PlayerIndex playerIndex)
+        {
+            Gamertag = gamertag;
+            PlayerIndex = playerIndex;
+        }
+
+        public static event EventHandler<SignedInEventArgs> SignedIn;
+
+        public PlayerIndex PlayerIndex { get; private set; }
+        public bool IsSignedInToLive { get; internal set; }
+        public GamerPrivileges Privileges { get; } = new GamerPrivileges();
+        public GameDefaults GameDefaults { get; } = new GameDefaults();
+        public GamerPresence Presence { get; } = new GamerPresence();
+
+        internal static void RaiseSignedIn(SignedInGamer gamer)
+        {
+            SignedIn?.Invoke(null, new SignedInEventArgs(gamer));
+        }
+    }
+
+    public class SignedInGamerCollection : List<SignedInGamer>
+    {
+    }
+}
