@@ -22,6 +22,7 @@ public static class StartupHook
 
     [DllImport(Sdl)] private static extern int SDL_SetHint(string name, string value);
     [DllImport(Sdl)] private static extern int SDL_InitSubSystem(uint flags);
+    [DllImport(Sdl)] private static extern uint SDL_WasInit(uint flags);
     [DllImport(Sdl)] private static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
     [DllImport(Sdl)] private static extern IntPtr SDL_JoystickOpen(int deviceIndex);
     [DllImport(Sdl)] private static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
@@ -51,7 +52,8 @@ public static class StartupHook
 
     public static void Initialize()
     {
-        if (joystick != IntPtr.Zero)
+        // Attaches again after SDL was shut down (a disposed game quits SDL).
+        if (joystick != IntPtr.Zero && SDL_WasInit(InitJoystick) != 0)
             return;
         SDL_SetHint("SDL_JOYSTICK_ALLOW_BACKGROUND_EVENTS", "1");
         SDL_InitSubSystem(InitJoystick | InitGameController);
