@@ -70,6 +70,45 @@ namespace ZombieHunter.Tests
             StartupHook.Axis(axis, value);
         }
 
+        /// <summary>Pushes a stick or trigger and lets it go.</summary>
+        public void Flick(int axis, float value)
+        {
+            StartupHook.Axis(axis, value);
+            Frames(3);
+            StartupHook.Axis(axis, 0);
+            Frames(3);
+        }
+
+        /// <summary>Skips the splash and presses START on the title.</summary>
+        public void StartMenu()
+        {
+            Frames(2);
+            Press(StartupHook.ButtonA);
+            Press(StartupHook.ButtonStart);
+        }
+
+        /// <summary>Moves the menu cursor down from the top to the entry and selects it.</summary>
+        public void Select(int entry)
+        {
+            for (int i = 0; i < entry; i++)
+                Flick(StartupHook.AxisLeftY, 1);
+            Press(StartupHook.ButtonA);
+        }
+
+        /// <summary>From the start: Play, through the menu's exit slide, past the level's start delay.</summary>
+        public object Play()
+        {
+            StartMenu();
+            Press(StartupHook.ButtonA);
+            Frames(140);
+            return Top;
+        }
+
+        public object Player
+        {
+            get { return Get(Service("IPlayingState"), "player"); }
+        }
+
         public IGameStateManager Manager
         {
             get { return (IGameStateManager)Game.Services.GetService(typeof(IGameStateManager)); }
