@@ -61,6 +61,8 @@ public static class StartupHook
         joystick = SDL_JoystickOpen(index);
         watch = OnEvent;
         SDL_AddEventWatch(watch, IntPtr.Zero);
+        Axis(AxisLeftTrigger, 0);
+        Axis(AxisRightTrigger, 0);
     }
 
     public static void Button(int button, bool down)
@@ -68,10 +70,16 @@ public static class StartupHook
         SDL_JoystickSetVirtualButton(joystick, button, (byte)(down ? 1 : 0));
     }
 
-    /// <summary>value from -1 to 1 (sticks, SDL's Y points down) or 0 to 1 (triggers).</summary>
+    /// <summary>
+    /// value from -1 to 1 (sticks, SDL's Y points down) or 0 to 1 (triggers, which SDL reads
+    /// over the axis' whole range).
+    /// </summary>
     public static void Axis(int axis, float value)
     {
-        SDL_JoystickSetVirtualAxis(joystick, axis, (short)(Math.Clamp(value, -1f, 1f) * 32767));
+        value = Math.Clamp(value, -1f, 1f);
+        if (axis == AxisLeftTrigger || axis == AxisRightTrigger)
+            value = value * 2 - 1;
+        SDL_JoystickSetVirtualAxis(joystick, axis, (short)Math.Round(value * 32767.5f - 0.5f));
     }
 
     private static unsafe int OnEvent(IntPtr userdata, IntPtr sdlEvent)

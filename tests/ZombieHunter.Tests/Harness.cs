@@ -162,6 +162,11 @@ namespace ZombieHunter.Tests
             return Get(Game, name);
         }
 
+        public void Set(string name, object value)
+        {
+            Set(Game, name, value);
+        }
+
         public void Dispose()
         {
             Game.Dispose();
