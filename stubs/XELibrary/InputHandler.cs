@@ -14,7 +14,7 @@ namespace XELibrary
         private KeyboardState previous;
         private KeyboardState current;
 
-        public void Update()
+        internal void Update()
         {
             previous = current;
             current = Keyboard.GetState();
@@ -37,7 +37,7 @@ namespace XELibrary
         private readonly GamePadState[] previous = new GamePadState[4];
         public readonly GamePadState[] GamePads = new GamePadState[4];
 
-        public void Update()
+        internal void Update()
         {
             for (int i = 0; i < 4; i++)
             {
@@ -47,7 +47,7 @@ namespace XELibrary
         }
 
         /// <summary>True only on the frame the button goes down on that pad.</summary>
-        public bool WasButtonPressed(PlayerIndex player, Buttons button)
+        internal bool WasButtonPressed(PlayerIndex player, Buttons button)
         {
             return GamePads[(int)player].IsButtonDown(button) && !previous[(int)player].IsButtonDown(button);
         }

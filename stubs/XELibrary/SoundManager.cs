@@ -30,7 +30,7 @@ namespace XELibrary
             return categories.TryGetValue(cue, out category) ? category : "Default";
         }
 
-        public float GetVolume(string category)
+        private float GetVolume(string category)
         {
             float volume;
             return volumes.TryGetValue(category, out volume) ? volume : 1f;

@@ -355,6 +355,7 @@ namespace ZombieHunter.Tests
             using (Harness h = new Harness(program))
             {
                 SoundManager sound = (SoundManager)h.Get("sound");
+                var volumes = (System.Collections.Generic.Dictionary<string, float>)Harness.Get(sound, "volumes");
                 h.Frames(2);
                 Assert.True(sound.IsPlaying("ZombieMarch"));
                 h.Play();
@@ -363,11 +364,11 @@ namespace ZombieHunter.Tests
                 h.Flick(AxisLeftY, -1);
                 h.Flick(AxisLeftY, -1);
                 h.Press(ButtonA);
-                Assert.Equal(0f, sound.GetVolume("Default"));
+                Assert.Equal(0f, volumes["Default"]);
                 h.Flick(AxisLeftY, -1);
                 h.Press(ButtonA);
-                Assert.Equal(0.8f, sound.GetVolume("Music"), 3);
-                Assert.Equal(0f, sound.GetVolume("Default"));
+                Assert.Equal(0.8f, volumes["Music"], 3);
+                Assert.Equal(0f, volumes["Default"]);
             }
         }
     }
