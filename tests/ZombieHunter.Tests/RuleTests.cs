@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -30,14 +29,6 @@ namespace ZombieHunter.Tests
                 if (m.Name == method && m.GetParameters().Length == args.Length)
                     return m.Invoke(target, args);
             throw new MissingMethodException(target.GetType().Name, method);
-        }
-
-        static object AddZombie(object playing, Vector3 position)
-        {
-            IList zombies = (IList)Harness.Get(playing, "zombies");
-            playing.GetType().GetMethod("AddZombie", BindingFlags.NonPublic | BindingFlags.Instance, new[] { typeof(Vector3) })
-                .Invoke(playing, new object[] { position });
-            return zombies[zombies.Count - 1];
         }
 
         [Fact]
