@@ -83,6 +83,7 @@ namespace ZombieHunter.Tests
                 Assert.Equal("PlayingState", h.TopName);
                 Assert.Equal(1, Harness.Get(playing, "Level"));
                 Camera camera = (Camera)h.Get("Camera");
+                camera.cameraYaw = 0;
 
                 Vector3 start = (Vector3)Harness.Get(h.Player, "Position");
                 h.Axis(AxisLeftY, -1);

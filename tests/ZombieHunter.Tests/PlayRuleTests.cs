@@ -115,12 +115,11 @@ namespace ZombieHunter.Tests
                 object playing = h.Play();
                 IList zombies = (IList)Harness.Get(playing, "zombies");
                 Vector3[] points = (Vector3[])((IList)Harness.Get(playing, "spawnPoints"))[0];
-                Assert.NotEmpty(zombies);
-                foreach (object zombie in zombies)
-                {
-                    Vector3 at = (Vector3)Harness.Get(zombie, "Position");
-                    Assert.Contains(points, p => Vector3.Distance(p, at) < 3);
-                }
+                int count = zombies.Count;
+                for (int i = 0; i < 400 && zombies.Count == count; i++)
+                    h.Frames(1);
+                Vector3 at = (Vector3)Harness.Get(zombies[zombies.Count - 1], "Position");
+                Assert.Contains(points, p => Vector3.Distance(p, at) < 0.5f);
 
                 Vector3 eye = (Vector3)Harness.Get(h.Player, "Position");
                 object biter = AddZombie(playing, eye + new Vector3(0, -1.9f, -4));
