@@ -7,14 +7,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public enum GamerPresenceMode
     {
-        None,
         StartMenu,
         InTitleIntro
     }
 
     public enum MessageBoxIcon
     {
-        None,
         Alert,
         Warning
     }
@@ -26,12 +24,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class GamerPrivileges
     {
-        public bool AllowPurchaseContent { get; internal set; }
+        public bool AllowPurchaseContent { get; }
     }
 
     public class GameDefaults
     {
-        public bool InvertYAxis { get; internal set; }
+        public bool InvertYAxis { get; }
     }
 
     public class SignedInEventArgs : EventArgs
@@ -48,7 +46,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     {
         public string Gamertag { get; protected set; }
 
-        public static SignedInGamerCollection SignedInGamers { get; } = new SignedInGamerCollection();
+        public static List<SignedInGamer> SignedInGamers { get; } = new List<SignedInGamer>();
     }
 
     public class SignedInGamer : Gamer
@@ -62,7 +60,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         public static event EventHandler<SignedInEventArgs> SignedIn;
 
         public PlayerIndex PlayerIndex { get; private set; }
-        public bool IsSignedInToLive { get; internal set; }
+        public bool IsSignedInToLive { get; }
         public GamerPrivileges Privileges { get; } = new GamerPrivileges();
         public GameDefaults GameDefaults { get; } = new GameDefaults();
         public GamerPresence Presence { get; } = new GamerPresence();
@@ -71,9 +69,5 @@ namespace Microsoft.Xna.Framework.GamerServices
         {
             SignedIn?.Invoke(null, new SignedInEventArgs(gamer));
         }
-    }
-
-    public class SignedInGamerCollection : List<SignedInGamer>
-    {
     }
 }
