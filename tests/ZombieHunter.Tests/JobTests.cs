@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 using XELibrary;
@@ -357,10 +359,12 @@ namespace ZombieHunter.Tests
             {
                 SoundManager sound = (SoundManager)h.Get("sound");
                 var volumes = (System.Collections.Generic.Dictionary<string, float>)Harness.Get(sound, "volumes");
+                var playing = (Dictionary<string, List<SoundEffectInstance>>)Harness.Get(sound, "playing");
                 h.Frames(2);
-                Assert.True(sound.IsPlaying("ZombieMarch"));
+                // A cue keeps its instance from Play until Stop, however soon the silent placeholder ends.
+                Assert.NotEmpty(playing["ZombieMarch"]);
                 h.Play();
-                Assert.True(sound.IsPlaying("quarantine"));
+                Assert.NotEmpty(playing["quarantine"]);
                 h.Press(ButtonStart);
                 h.Flick(AxisLeftY, -1);
                 h.Flick(AxisLeftY, -1);
