@@ -45,7 +45,7 @@ namespace ZombieHunter
 		{
 			GraphicsDevice gDevice = GraphicsDevice;
 
-			devFont = Content.Load<SpriteFont>(@"Fonts\ShlopFont");
+			devFont = Content.Load<SpriteFont>(@"Fonts\BigShlopFont");
 			devIntroTexture = Content.Load<Texture2D>(@"Textures\DevSplash");
 
 			textPos = new Vector2(gDevice.Viewport.Width / 2, 390.0f);

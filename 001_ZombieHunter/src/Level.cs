@@ -38,12 +38,13 @@ namespace ZombieHunter
 
 		#region Constructors
 		/// <summary>
-		/// Leaves the lists and model null, so SetSceneSpheres would throw on an instance built
-		/// this way.
+		/// Leaves the model null, so LevelModel must be set before SetSceneSpheres.
 		/// </summary>
 		public Level()
 		{
-
+			boundSpheres = new List<BoundingSphere>();
+			intersectSpheres = new List<BoundingSphere>();
+			boundingBoxes = new List<BoundingBox>();
 		}
 
 		///<summary>

@@ -646,9 +646,9 @@ namespace ZombieHunter
             updatePowerUps();
             testAmmoCollision();
 
-            // Update banks the award on the frame the HUD countdown reaches 0. drawHUD performs
-            // the countdown.
-            if (pointsTimer == 0)
+            // Update counts the award down, once per update, and banks it on the update the
+            // countdown reaches 0, so a pause holds the award instead of losing it.
+            if (pointsTimer > 0 && --pointsTimer == 0)
             {
                 player.Bounty += pointsAdded;
             }
@@ -657,8 +657,9 @@ namespace ZombieHunter
             //Check if the level is complete, if so start a new level
             if (levelComplete)
             {
-                
-                player.Bounty += pointsAdded;
+                // Only an award still counting down is banked here; ResetLevel ends the countdown.
+                if (pointsTimer > 0)
+                    player.Bounty += pointsAdded;
                 ResetLevel();
                 OurGame.FadingState.NewLevel = false;
             }
@@ -1213,6 +1214,9 @@ namespace ZombieHunter
                             hit++;
                             zombiesKilledInGame++;
 
+                            // Bank the points that are still on their way to the score
+                            if (pointsTimer > 0)
+                                player.Bounty += pointsAdded;
                             pointsTimer = 60;
                             pointsAdded = 100;
 
@@ -1661,7 +1665,7 @@ namespace ZombieHunter
 
             // The award flies from (600, 360) to the score over 60 frames. With 30 frames left it
             // is halfway, at (770, 200).
-            if(pointsTimer-- >=0)
+            if(pointsTimer > 0)
             {
                 int t = 60;
                 float x = MathHelper.Lerp(600, 940, 
@@ -2068,9 +2072,9 @@ namespace ZombieHunter
                         // stays visible after each shot.
                         zom.AttackCounter--;
 
-                        // AttackDelay is also decremented in Draw, so the hit indicator clears
-                        // about twice as fast as the laser fades.
-                        if( zom.AttackDelay-- == 0 )
+                        // AttackDelay is also decremented in Draw, so it can step past 0; the hit
+                        // indicator clears once it has run out, as the laser fades.
+                        if( zom.AttackDelay-- <= 0 )
                         {
                             zom.IsHitting = false;
                         }
@@ -2539,10 +2543,10 @@ namespace ZombieHunter
                 if (player.CurrentWeapon == 3)
                 {
                     // Shotgun body damage falls off by 2% per unit of distance. At 10 units the
-                    // factor is 0.8, so a Damage of 25 becomes 20, and at 50 units the factor
-                    // reaches 0.
-                    damage = (int)((-0.02 * Vector3.Distance(player.Position, target.Position) + 1) *
-                        weapon[player.CurrentWeapon].Damage);
+                    // factor is 0.8, so a Damage of 25 becomes 20, and from 50 units on the damage
+                    // is 0.
+                    damage = Math.Max(0, (int)((-0.02 * Vector3.Distance(player.Position, target.Position) + 1) *
+                        weapon[player.CurrentWeapon].Damage));
                 }
                 else
                 {
@@ -2561,8 +2565,8 @@ namespace ZombieHunter
                 {
                     // Shotgun head damage falls off by only 0.5% per unit. At 10 units the factor
                     // is 0.95, so a HeadShotDamage of 100 becomes 95.
-                    damage = (int)((-0.005 * Vector3.Distance(player.Position, target.Position) + 1) *
-                        weapon[player.CurrentWeapon].HeadShotDamage);
+                    damage = Math.Max(0, (int)((-0.005 * Vector3.Distance(player.Position, target.Position) + 1) *
+                        weapon[player.CurrentWeapon].HeadShotDamage));
                 }
                 else
                 {
@@ -2806,6 +2810,7 @@ namespace ZombieHunter
 
             //Reset number of zombies killed
             hit = 0;
+            pointsTimer = 0;
             
             // Reset for next level.
             levelMsgCounter = 0;
@@ -2819,13 +2824,10 @@ namespace ZombieHunter
             player.Position = new Vector3(75, 3, -109);
             OurGame.Camera.Position = new Vector3(75, 3, -109);
 
-            //Clear blood spills if new game
-            if (pool[0] == null)
+            //Clear blood spills for the new level or game
+            for (int i = 0; i < 25; i++)
             {
-                for (int i = 0; i < 25; i++)
-                {
-                    pool[i] = new BloodPool(new Vector3(0, 0, 0));
-                }
+                pool[i] = new BloodPool(new Vector3(0, 0, 0));
             }
 
             // Reset Enemies

@@ -90,6 +90,7 @@ namespace ZombieHunter
             OurGame.Camera.Position = cameraKeys[1].Position;
             OurGame.Camera.cameraYaw = 120;
 			OurGame.Camera.cameraPitch = cameraKeys[1].LookAt.Y;
+			prevCamAngle = new Vector3(OurGame.Camera.cameraYaw, OurGame.Camera.cameraPitch, 0f);
                         
 			base.Initialize();
         }

@@ -117,9 +117,9 @@ namespace ZombieHunter
         {
             texture = null;
 
-            // The open container is released here; if it stayed open it would keep the storage
-            // device in use after the screen is gone.
-            if (storageDevice != null && container != null)
+            // The open container is released here, even when the device has since been dropped;
+            // if it stayed open it would keep the storage device in use after the screen is gone.
+            if (container != null)
             {
                 container.Dispose();
                 container = null;
@@ -215,9 +215,13 @@ namespace ZombieHunter
                 storageDevice = Guide.EndShowStorageDeviceSelector(result);
                 gotStorageDevice = true;
                 // A null device means the player cancelled or no storage exists, so saving is
-                // switched off instead of asking again.
+                // switched off instead of asking again, and the default table is shown unsaved.
                 if(storageDevice == null)
+                {
                     doNotSave = true;
+                    if (entries.PlayerName == null)
+                        InitializeDefaultHighScores();
+                }
                 gettingStorageDevice = false;
                 result = null;
             }
@@ -384,7 +388,8 @@ namespace ZombieHunter
                 }
 
                 // Any failure opening the container leaves filename null, which ends the load
-                // below without touching the entries.
+                // below without touching the entries; the error is shown and the load is queued
+                // again for a later frame.
                 try
                 {
                     container = storageDevice.OpenContainer(containerName);
@@ -392,6 +397,9 @@ namespace ZombieHunter
                 }
                 catch(Exception e)
                 {
+                    OurGame.menuMessage = "Error loading the file.  Did you remove the storage device?";
+                    OurGame.menuMessageDisplay = 240;
+                    LoadHighScores();
                     showWarning = false;
                 }
 
@@ -403,10 +411,11 @@ namespace ZombieHunter
 
                 if (File.Exists(filename))
                 {
-                    Stream stream = File.Open(filename, FileMode.Open, FileAccess.Read);
+                    Stream stream = null;
 
                     try
                     {
+                        stream = File.Open(filename, FileMode.Open, FileAccess.Read);
                         XmlSerializer serializer = new XmlSerializer(typeof(HighScoreData));
                         XmlReaderSettings settings = new XmlReaderSettings();
                         // DTD processing and external resolution are disabled, so the parser never
@@ -428,7 +437,8 @@ namespace ZombieHunter
                     }
                     finally
                     {
-                        stream.Close();
+                        if (stream != null)
+                            stream.Close();
                     }
                 }
                 else
@@ -483,7 +493,19 @@ namespace ZombieHunter
                 {
                     // FileMode.Create truncates an existing file, so a failed serialize can leave
                     // a partial or empty file behind.
-                    stream = File.Open(filename, FileMode.Create);
+                    try
+                    {
+                        stream = File.Open(filename, FileMode.Create);
+                    }
+                    catch (Exception e)
+                    {
+                        OurGame.menuMessage = "Error saving the file.  Did you remove the storage device?";
+                        OurGame.menuMessageDisplay = 240;
+                        showWarning = false;
+                        container.Dispose();
+                        container = null;
+                        return;
+                    }
                 }
                 else
                 {
@@ -595,6 +617,7 @@ namespace ZombieHunter
 
         void SignedInGamer_SignedIn(object sender, SignedInEventArgs e)
         {
+            signingIn = false;
             SaveHighScore();
         }
 

@@ -26,6 +26,9 @@ namespace ZombieHunter
         /// </summary>
         public Level()
         {
+            this.boundSpheres = new List<BoundingSphere>();
+            this.intersectSpheres = new List<BoundingSphere>();
+            this.boundingBoxes = new List<BoundingBox>();
         }
 
         /// <summary>

@@ -668,15 +668,16 @@ namespace ZombieHunter
 
             updatePowerUps();
 
-            // pointsTimer is decremented in drawHUD. When it reaches exactly 0 the pending
-            // pointsAdded is credited.
-            if (pointsTimer == 0)
+            // pointsTimer counts down here, once per update. When it reaches 0 the pending
+            // pointsAdded is credited, so a pause holds the award instead of losing it.
+            if (pointsTimer > 0 && --pointsTimer == 0)
                 player.Bounty += pointsAdded;
-            // On the update after the fade pushed for a cleared level, any pending points are paid
-            // and the next level is built.
+            // On the update after the fade pushed for a cleared level, points still pending are
+            // paid and the next level is built; ResetLevel ends their countdown.
             if (levelComplete)
             {
-                player.Bounty += pointsAdded;
+                if (pointsTimer > 0)
+                    player.Bounty += pointsAdded;
                 ResetLevel();
                 OurGame.FadingState.NewLevel = false;
             }
@@ -1137,6 +1138,8 @@ namespace ZombieHunter
                             OurGame.sound.Play("ZombieYells");
                             hit++;
                             zombiesKilledInGame++;
+                            if (pointsTimer > 0)
+                                player.Bounty += pointsAdded;
                             pointsTimer = 60;
                             // Melee kills are worth 100, shown by the floating HUD text for 60
                             // frames.
@@ -1537,9 +1540,9 @@ namespace ZombieHunter
 
             #region "Simon says +$50"
 
-            // pointsTimer falls from 60 to -1 here. The lerp slides "$N" from the screen centre
+            // pointsTimer falls from 60 to 1 in Update. The lerp slides "$N" from the screen centre
             // (600,360) to the bounty readout over 60 frames.
-            if (pointsTimer-- >= 0)
+            if (pointsTimer > 0)
             {
                 float x = MathHelper.Lerp(600, 940, (60 - pointsTimer) / 60f);
                 float y = MathHelper.Lerp(360, nextHudTHeight, (60 - pointsTimer) / 60f);
@@ -1833,7 +1836,9 @@ namespace ZombieHunter
 
             if (decreaseSurvivorsAlive)
             {
-                // A completed save is worth 500 bounty.
+                // A completed save is worth 500 bounty. Points still pending are paid first.
+                if (pointsTimer > 0)
+                    player.Bounty += pointsAdded;
                 pointsAdded = 500;
                 pointsTimer = 60;
             }
@@ -1957,6 +1962,9 @@ namespace ZombieHunter
 
         private void MoveZombie(List<Creature> zombiesDead, ref BoundingSphere playBound, Creature zombie)
         {
+            // A dead or dying zombie is listed so that it no longer hurts the survivors.
+            if (!zombie.IsAlive)
+                zombiesDead.Add(zombie);
 
             // DeathCounter is decremented twice per update. Starting at 1000, it hits 800 after
             // 100 updates, which freezes the pose, and reaches zero about 400 updates later, when
@@ -2248,7 +2256,7 @@ namespace ZombieHunter
                 {
                     int dmg;
                     if (player.CurrentWeapon == 3)
-                        dmg = (int)((-0.02 * Vector3.Distance(player.Position, closestZombie.Position) + 1.0f) * weapon[player.CurrentWeapon].Damage);
+                        dmg = Math.Max(0, (int)((-0.02 * Vector3.Distance(player.Position, closestZombie.Position) + 1.0f) * weapon[player.CurrentWeapon].Damage));
                     else dmg = weapon[player.CurrentWeapon].Damage;
                     closestZombie.decHealth(dmg);
                     closestZombie.BloodCounter = 10;
@@ -2260,7 +2268,7 @@ namespace ZombieHunter
                 {
                     int headDmg;
                     if (player.CurrentWeapon == 3)
-                        headDmg = (int)((-0.005 * Vector3.Distance(player.Position, closestZombie.Position) + 1.0f) * weapon[player.CurrentWeapon].HeadShotDamage);
+                        headDmg = Math.Max(0, (int)((-0.005 * Vector3.Distance(player.Position, closestZombie.Position) + 1.0f) * weapon[player.CurrentWeapon].HeadShotDamage));
                     else headDmg = weapon[player.CurrentWeapon].HeadShotDamage;
                     closestZombie.decHealth(headDmg);
                     closestZombie.BloodCounter = 10;
@@ -2653,6 +2661,7 @@ namespace ZombieHunter
                 maxWeapon = 4;
 
             hit = 0;
+            pointsTimer = 0;
             levelMsgCounter = 0;
             zombiesKilled = allSurvivorsSaved = false;
             levelComplete = false;
@@ -2661,12 +2670,10 @@ namespace ZombieHunter
             player.Position = new Vector3(75.0f, 3.0f, -109.0f);
             OurGame.Camera.Position = new Vector3(75.0f, 3.0f, -109.0f);
 
-            if (pool[0] == null)
+            // Blood from the last level or game is cleared.
+            for (int i = 0; i < 25; i++)
             {
-                for (int i = 0; i < 25; i++)
-                {
-                    pool[i] = new BloodPool(Vector3.Zero);
-                }
+                pool[i] = new BloodPool(Vector3.Zero);
             }
              // Zombies from the last level are reset rather than removed, so AddZombie can recycle
              // them.

@@ -248,6 +248,28 @@ namespace ZombieHunter.Tests
             }
         }
 
+        [Fact]
+        public void Job09_ScoreWaitsForSignInAndAFailedSaveIsReported()
+        {
+            using (Harness h = new Harness("002", trial: false))
+            {
+                // A folder stands where the table's file goes, so the save cannot open it.
+                Directory.CreateDirectory(Path.Combine(h.Storage, "ZombieHunter", "highscores.lst"));
+                h.Play();
+                Gamer.SignedInGamers.Clear();
+                Harness.Set(h.Player, "Bounty", 150);
+                Harness.Set(h.Player, "Health", 0);
+                h.Frames(255);
+                h.Press(ButtonA);
+                h.Frames(5);
+                Assert.Equal("HighScoresState", h.TopName);
+                Assert.Equal(Environment.UserName, ((string[])Harness.Get(Harness.Get(h.Top, "entries"), "PlayerName"))[0]);
+                Assert.Equal("Error saving the file.  Did you remove the storage device?", h.Get("menuMessage"));
+                h.Press(ButtonB);
+                Assert.Equal("StartMenuState", h.TopName);
+            }
+        }
+
         [Theory, InlineData("001"), InlineData("002")]
         public void Job10_ControlsScreenAndBack(string program)
         {

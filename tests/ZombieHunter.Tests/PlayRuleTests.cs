@@ -136,6 +136,12 @@ namespace ZombieHunter.Tests
             {
                 object playing = h.Play();
                 object survivor = ((IList)Harness.Get(playing, "survivors"))[0];
+                object dead = AddZombie(playing, (Vector3)Harness.Get(survivor, "Position"));
+                Harness.Set(dead, "IsAlive", false);
+                Harness.Set(dead, "IsDying", true);
+                Harness.Set(dead, "DeathCounter", 1000);
+                h.Frames(10);
+                Assert.Equal(100, Harness.Get(survivor, "Health"));
                 Harness.Set(h.Player, "Position", (Vector3)Harness.Get(survivor, "Position") + new Vector3(2, 1.9f, 0));
                 StartupHook.Button(ButtonY, true);
                 h.Frames(120);

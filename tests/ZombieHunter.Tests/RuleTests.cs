@@ -143,6 +143,11 @@ namespace ZombieHunter.Tests
                 Assert.Empty(bound);
                 Assert.Empty(boxes);
                 model.Meshes[0].BoundingSphere = mesh;
+
+                object empty = New(h, "Level");
+                Harness.Set(empty, "LevelModel", model);
+                Call(empty, "SetSceneSpheres");
+                Assert.Single((List<BoundingBox>)Harness.Get(empty, "BoundingBoxes"));
             }
         }
 
