@@ -489,25 +489,7 @@ namespace ZombieHunter
 
                 // Open the file for saving
                 Stream stream = null;
-                if (filename != null)
-                {
-                    // FileMode.Create truncates an existing file, so a failed serialize can leave
-                    // a partial or empty file behind.
-                    try
-                    {
-                        stream = File.Open(filename, FileMode.Create);
-                    }
-                    catch (Exception e)
-                    {
-                        OurGame.menuMessage = "Error saving the file.  Did you remove the storage device?";
-                        OurGame.menuMessageDisplay = 240;
-                        showWarning = false;
-                        container.Dispose();
-                        container = null;
-                        return;
-                    }
-                }
-                else
+                if (filename == null)
                 {
                     showWarning = false;
                     return;
@@ -516,6 +498,9 @@ namespace ZombieHunter
 
                 try
                 {
+                    // FileMode.Create truncates an existing file, so a failed serialize can leave
+                    // a partial or empty file behind.
+                    stream = File.Open(filename, FileMode.Create);
                     XmlSerializer serializer = new XmlSerializer(typeof(HighScoreData));
                     serializer.Serialize(stream, entries);
                 }
@@ -526,7 +511,8 @@ namespace ZombieHunter
                 }
                 finally
                 {
-                    stream.Close();
+                    if (stream != null)
+                        stream.Close();
                     if (container != null)
                     {
                         container.Dispose();
