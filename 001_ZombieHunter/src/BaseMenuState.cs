@@ -163,14 +163,14 @@ namespace ZombieHunter
         public override void Draw(GameTime gameTime)
         {
             //Draw the little box in the first state to show clear menu items.
-            Vector2 size = new Vector2((GraphicsDevice.Viewport.Width - texture.Width) / 2,
+            Vector2 position = new Vector2((GraphicsDevice.Viewport.Width - texture.Width) / 2,
                                        (GraphicsDevice.Viewport.Height - texture.Height) / 2);
             // Offsets 480 and 225 place the first entry inside the 1280x720 box; the cursor uses
             // 370 and 218 against the same origin.
-            Vector2 position = new Vector2(size.X + 480, size.Y + 225);
+            Vector2 menuOffset = new Vector2(position.X + 480, position.Y + 225);
 
             OurGame.SpriteBatch.Begin();
-                OurGame.SpriteBatch.Draw(texture, size, Color.White);
+                OurGame.SpriteBatch.Draw(texture, position, Color.White);
 
 
             // repeated from playingState so might as well just move it to the next statee, especially since we don't want or really need this text to be shown in the game. Ok but what about the occistional repeated stuff well we can just move it t the next state yep.. == wrong we want to keep and update it so simply draw this after.. this is why we have layers!
@@ -237,19 +237,19 @@ namespace ZombieHunter
                     {
                         // The offset is added again for every entry, so with the menu sliding,
                         // item i moves (i+1) times as far and the items spread apart.
-                        position += new Vector2(-enterChangeTimer, exitChangeTimer);
-                        DrawMenuItem(gameTime, ref position, i, Entries[i]);
+                        menuOffset += new Vector2(-enterChangeTimer, exitChangeTimer);
+                        DrawMenuItem(gameTime, ref menuOffset, i, Entries[i]);
                     }
                 }
 
                 // cursorOffset grows by 15 degrees each frame, so the arrow sways 5 pixels either
                 // side over a 24-frame cycle.
-                position.X = size.X + 370 + (int)(5 * (Math.Sin(MathHelper.ToRadians(cursorOffset += 15))));
+                menuOffset.X = position.X + 370 + (int)(5 * (Math.Sin(MathHelper.ToRadians(cursorOffset += 15))));
                 // 38 pixels per row must match the LineSpacing + 18 step in DrawMenuItem, or the
                 // arrow drifts away from the entries.
-                position.Y = size.Y + 218 + (selected * 38);
-                position += new Vector2(-enterChangeTimer, exitChangeTimer);
-                OurGame.SpriteBatch.Draw(arrowTexture, new Vector2(position.X, position.Y), Color.White);
+                menuOffset.Y = position.Y + 218 + (selected * 38);
+                menuOffset += new Vector2(-enterChangeTimer, exitChangeTimer);
+                OurGame.SpriteBatch.Draw(arrowTexture, new Vector2(menuOffset.X, menuOffset.Y), Color.White);
 
                 // The display time counts down once per draw, so menuMessageDisplay is a number of
                 // frames.

@@ -17,7 +17,7 @@ namespace ZombieHunter
         int scrollDelay;
         SpriteFont fontArial;
         GraphicsDeviceManager graphics;
-        Texture2D gameOverSceenTextute;
+        Texture2D gameOverScreenTexture;
         Texture2D letterBoxTexture;
         Random rand = new Random();
         #endregion
@@ -74,7 +74,7 @@ namespace ZombieHunter
             GraphicsDevice device = GraphicsDevice;
 
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
-            gameOverSceenTextute = Content.Load<Texture2D>(@"Textures\GameOverScreen");
+            gameOverScreenTexture = Content.Load<Texture2D>(@"Textures\GameOverScreen");
             letterBoxTexture = Content.Load<Texture2D>(@"Textures\LetterBox");
 
             base.LoadContent();

@@ -54,11 +54,11 @@ namespace ZombieHunter
         public override void Draw(GameTime gameTime)
         {
             //Draw the little box in the first state to show clear menu items.
-            Vector2 size = new Vector2((GraphicsDevice.Viewport.Width - texture.Width) / 2,
+            Vector2 pos = new Vector2((GraphicsDevice.Viewport.Width - texture.Width) / 2,
                                        (GraphicsDevice.Viewport.Height - texture.Height) / 2);
 
             OurGame.SpriteBatch.Begin();
-            OurGame.SpriteBatch.Draw(texture, size, Color.White);
+            OurGame.SpriteBatch.Draw(texture, pos, Color.White);
             OurGame.SpriteBatch.End();
 
             // Make sure we call the base version of this function at the end of this loop.

@@ -198,13 +198,13 @@ namespace ZombieHunter
         {
 
             Viewport screenSize = GraphicsDevice.Viewport;
-            Vector2 contraintDimenstions = new Vector2(screenSize.Width, GraphicsDevice.Viewport.Height);
+            Vector2 constraintDimensions = new Vector2(screenSize.Width, GraphicsDevice.Viewport.Height);
 
 
             Vector2 menuTextSize = OurGame.shlopFont.MeasureString(
                     menuSelections[0]);
 
-            Vector2 menuOrigin = (contraintDimenstions - menuTextSize) / 2;
+            Vector2 menuOrigin = (constraintDimensions - menuTextSize) / 2;
             Vector2 headOrigin = menuOrigin;
             
             headOrigin.X += -180;
@@ -250,12 +250,12 @@ namespace ZombieHunter
             }    
                 
 
-            int valueX = 550;
-            int valueX2 = 700;
+            int valueY = 550;
+            int valueX = 700;
 
             // Only options 1 to 4 have a value to show. Resume and Exit show nothing here.
             if (selected >0 && selected < 5)
-                OurGame.SpriteBatch.DrawString(OurGame.shlopFont, "Current Value:", new Vector2(350, valueX), Color.Yellow);
+                OurGame.SpriteBatch.DrawString(OurGame.shlopFont, "Current Value:", new Vector2(350, valueY), Color.Yellow);
 
             switch (selected)
             {
@@ -263,23 +263,23 @@ namespace ZombieHunter
                 #region inverty
 
                 case 2:
-                    String blah = "";
+                    String invertYString = "";
                     switch (OurGame.invertYAxis)
                     {
                         case 1:
-                            blah = "Non Inverted";
+                            invertYString = "Non Inverted";
                             break;
 
                         case -1:
-                            blah = "Inverted";
+                            invertYString = "Inverted";
                             break;
                         // A value of 0 shows an empty label.
                         case 0:
-                            blah = "";
+                            invertYString = "";
                             break;
                     }
-                    OurGame.SpriteBatch.DrawString(OurGame.shlopFont, blah,
-                                                    new Vector2(valueX2, valueX), Color.Yellow);
+                    OurGame.SpriteBatch.DrawString(OurGame.shlopFont, invertYString,
+                                                    new Vector2(valueX, valueY), Color.Yellow);
                     break;
                 #endregion
 
@@ -294,7 +294,7 @@ namespace ZombieHunter
                     { autoReloadString = "Off"; }
 
                     OurGame.SpriteBatch.DrawString(OurGame.shlopFont, autoReloadString,
-                                                    new Vector2(valueX2, valueX), Color.Yellow);
+                                                    new Vector2(valueX, valueY), Color.Yellow);
                     break;
                 #endregion
 
@@ -302,12 +302,12 @@ namespace ZombieHunter
                 
                 case 3:
                     OurGame.SpriteBatch.DrawString(OurGame.shlopFont, (OurGame.musicVolume*10)+"%",
-                                                  new Vector2(valueX2, valueX), Color.Yellow);
+                                                  new Vector2(valueX, valueY), Color.Yellow);
                     break;
 
                  case 4:
                      OurGame.SpriteBatch.DrawString(OurGame.shlopFont, (OurGame.sfxVolume*10)+"%",
-                                                  new Vector2(valueX2, valueX), Color.Yellow);
+                                                  new Vector2(valueX, valueY), Color.Yellow);
                     break;
                     #endregion
             

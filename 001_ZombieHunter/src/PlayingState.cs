@@ -76,7 +76,7 @@ namespace ZombieHunter
         Model boltRifleModel;
         Model semiRifleModel;
         Model shotgunModel;
-        Model assaultRifleMode;
+        Model assaultRifleModel;
         Model revolverModel;
 
         Model[] pickupItemModels;
@@ -138,7 +138,7 @@ namespace ZombieHunter
         Texture2D scopeFullTexture;
         Texture2D damageIndText;
         Texture2D gameOverText;
-        Texture2D muzzlFlashTexture;
+        Texture2D muzzleFlashTexture;
         Texture2D knifeTexture;
         Texture2D healthBarTexture;
         Texture2D healthBarOutlineTexture;
@@ -536,7 +536,7 @@ namespace ZombieHunter
             scopeFullTexture = Content.Load<Texture2D>("Textures\\ScopeFull");
             damageIndText = Content.Load<Texture2D>("Textures\\DamageInd");
             gameOverText = Content.Load<Texture2D>("Textures\\GameOverBanner");
-            muzzlFlashTexture = Content.Load<Texture2D>("Textures\\Flash");
+            muzzleFlashTexture = Content.Load<Texture2D>("Textures\\Flash");
             knifeTexture = Content.Load<Texture2D>("Textures\\Knife3");
 
             healthBarTexture = Content.Load<Texture2D>("Textures\\HealthBar2");
@@ -547,7 +547,7 @@ namespace ZombieHunter
             pistolModel = Content.Load<Model>("Models/WHandgun2");
             boltRifleModel = Content.Load<Model>("Models/BoltRifle-Scope");
             semiRifleModel = Content.Load<Model>("Models/BoltRifle");
-            assaultRifleMode = Content.Load<Model>("Models/ARifle2");
+            assaultRifleModel = Content.Load<Model>("Models/ARifle2");
             shotgunModel = Content.Load<Model>("Models/PumpShotgun");
 
             // The camera is placed here only until the first ResetLevel moves it.
@@ -559,7 +559,7 @@ namespace ZombieHunter
             // weapon has four slots, so the highest weapon index maxWeapon may reach is 3.
             weapon[0] = new Weapon(25, 70, 10, "9mm Pistol", pistolModel, 5, "fletcher_02", 100, false);
             weapon[1] = new Weapon(75, 80, 6, "Scoped Rifle", boltRifleModel, 5, "fletcher_02", 300, false);
-            weapon[2] = new Weapon(50, 80, 25, "Assault Rifle", assaultRifleMode, 5, "fletcher_02", 1000, true);
+            weapon[2] = new Weapon(50, 80, 25, "Assault Rifle", assaultRifleModel, 5, "fletcher_02", 1000, true);
             weapon[3] = new Weapon(25, 100, 8, "Pump Shotgun", shotgunModel, 66, "shotgunFire_Pump", 500, false);
 
 
@@ -729,7 +729,7 @@ namespace ZombieHunter
             {
                 // A swing is allowed only once knifeTimer has dropped below zero.
                 if(knifeTimer < 0)
-                    meleAttack();
+                    meleeAttack();
             }
 
             #region Territory the dum dum forgot
@@ -1137,7 +1137,7 @@ namespace ZombieHunter
         /// The knife hits only the first live zombie along the view ray within 5 units. It deals 30
         /// damage and shoves the target 5 units along the view.
         /// </summary>
-        private void meleAttack()
+        private void meleeAttack()
         {
             //get player view
             Ray playerView = new Ray(player.Position, GetCameraDirection());
@@ -1302,8 +1302,8 @@ namespace ZombieHunter
             }
 
             int count = zombies.Count;
-            int rand1 = rand.Next(4);
-            zombies.Add(new Creature(zombieModels[rand1], bloodModel, Level));
+            int zombieModelIndex = rand.Next(4);
+            zombies.Add(new Creature(zombieModels[zombieModelIndex], bloodModel, Level));
             zombies[count].IsAlive = true;
             zombies[count].NewAnimation = true;
             zombies[count].Rotation = new Vector3((float)rand.Next(360), 0, 0);
@@ -1317,8 +1317,8 @@ namespace ZombieHunter
         private void AddZombie(Vector3 pos)
         {
             int count = zombies.Count;
-            int rand1 = rand.Next(4); 
-            zombies.Add(new Creature(zombieModels[rand1], bloodModel, Level));
+            int zombieModelIndex = rand.Next(4); 
+            zombies.Add(new Creature(zombieModels[zombieModelIndex], bloodModel, Level));
             zombies[count].IsAlive = true;
             zombies[count].NewAnimation = true;
             zombies[count].Rotation = new Vector3((float)rand.Next(360), 0, 0);
@@ -1348,7 +1348,6 @@ namespace ZombieHunter
         {
 
 
-            BoundingSphere playerBond = new BoundingSphere(OurGame.Camera.Position + new Vector3(0, -1, 0), 0.3f);
             BoundingSphere closeCheck = new BoundingSphere(player.Position, 3f);
 
             //stop these zombies from walking through player
@@ -1367,11 +1366,11 @@ namespace ZombieHunter
         /// </summary>
         private bool collisionTest(Vector3 requestedPosition)
         {
-            BoundingSphere playerBond = new BoundingSphere(requestedPosition + new Vector3(0, -1, 0), 0.3f);
+            BoundingSphere playerSphere = new BoundingSphere(requestedPosition + new Vector3(0, -1, 0), 0.3f);
 
             foreach (BoundingBox mesh in nearSceneryBoxes)
             {
-                if (playerBond.Intersects(mesh))
+                if (playerSphere.Intersects(mesh))
                     return true;
             }
 
@@ -1613,13 +1612,13 @@ namespace ZombieHunter
 
         private void drawHUD(GameTime gTime)
         {
-            int textY = 40;
-            int textY2 = 40;
+            int leftTextY = 40;
+            int rightTextY = 40;
 
             OurGame.SpriteBatch.DrawString( //Health
-                fontArial, "Health", new Vector2(98, textY - 2), Color.Black);
+                fontArial, "Health", new Vector2(98, leftTextY - 2), Color.Black);
             OurGame.SpriteBatch.DrawString( //Health
-                fontArial, "Health", new Vector2(100, textY), Color.LimeGreen);
+                fontArial, "Health", new Vector2(100, leftTextY), Color.LimeGreen);
 
             // Let's put the color of the health bar to reflect the player's health.
             Color drawColor;
@@ -1641,26 +1640,26 @@ namespace ZombieHunter
             // The bar width scales with health: 200 pixels at 100 health, so 75 health gives 150.
             Rectangle sourceRectangle = new Rectangle(0, 0,
                 (int)(200f * player.Health / 100f), 30);
-            Rectangle destinationRectangle = new Rectangle(100, textY += 30,
+            Rectangle destinationRectangle = new Rectangle(100, leftTextY += 30,
                 (int)(200f * player.Health / 100f), 30);
             OurGame.SpriteBatch.Draw(healthBarTexture,
                 destinationRectangle, sourceRectangle, drawColor);
 
 
             OurGame.SpriteBatch.Draw(healthBarOutlineTexture,
-                new Vector2(100, textY), drawColor);
+                new Vector2(100, leftTextY), drawColor);
 
-            textY += 40;
+            leftTextY += 40;
             OurGame.SpriteBatch.DrawString( //Parts
-                fontArial, "Parts Acquired: " + survivorsSaved, new Vector2(98, textY - 2), Color.Black);
+                fontArial, "Parts Acquired: " + survivorsSaved, new Vector2(98, leftTextY - 2), Color.Black);
             OurGame.SpriteBatch.DrawString( //Parts
-                fontArial, "Parts Acquired: " + survivorsSaved, new Vector2(100, textY), Color.LimeGreen);
+                fontArial, "Parts Acquired: " + survivorsSaved, new Vector2(100, leftTextY), Color.LimeGreen);
 
-            textY += 40;
+            leftTextY += 40;
             OurGame.SpriteBatch.DrawString( //Bounty
-                fontArial, "Score: " + player.Bounty, new Vector2(938, textY2 - 2), Color.Black);
+                fontArial, "Score: " + player.Bounty, new Vector2(938, rightTextY - 2), Color.Black);
             OurGame.SpriteBatch.DrawString( //Bounty
-                fontArial, "Score: " + player.Bounty, new Vector2(940, textY2), Color.LimeGreen);
+                fontArial, "Score: " + player.Bounty, new Vector2(940, rightTextY), Color.LimeGreen);
 
 
             // The award flies from (600, 360) to the score over 60 frames. With 30 frames left it
@@ -1670,13 +1669,13 @@ namespace ZombieHunter
                 int t = 60;
                 float x = MathHelper.Lerp(600, 940, 
                     ((float)t - (float)pointsTimer) / (float)t );
-                float y = MathHelper.Lerp(360, textY2, 
+                float y = MathHelper.Lerp(360, rightTextY, 
                     ((float)t - (float)pointsTimer) / (float)t  );
                 OurGame.SpriteBatch.DrawString( //points added
                     fontArial, pointsAdded.ToString(), new Vector2(x, y), Color.White);
             }
 
-            textY += 40;
+            leftTextY += 40;
 
             if (nearTeleporter)
             {
@@ -1735,7 +1734,7 @@ namespace ZombieHunter
                 survivorBeingSaved = null;
             }
 
-            textY += 20;
+            leftTextY += 20;
             OurGame.SpriteBatch.DrawString( //Level
                 fontArial, "Level: " + Level, new Vector2(98, 623), Color.Black);
             OurGame.SpriteBatch.DrawString( //Level
@@ -1748,7 +1747,7 @@ namespace ZombieHunter
                 fontArial, weapon[player.CurrentWeapon].Name,
                 new Vector2(900, 590), Color.LimeGreen);
 
-            int x2 = 900;
+            int nextAmmoPos = 900;
             //Only show a count when the ammo gets too high
             if (weapon[player.CurrentWeapon].BulletsInClip < 15)
             {
@@ -1756,18 +1755,18 @@ namespace ZombieHunter
                 for (int i = 0; i < weapon[player.CurrentWeapon].BulletsInClip; i++)
                 {
                     OurGame.SpriteBatch.DrawString( //| symbol
-                                fontArial, "I", new Vector2(x2 - 2, 623), Color.Black);
+                                fontArial, "I", new Vector2(nextAmmoPos - 2, 623), Color.Black);
                     OurGame.SpriteBatch.DrawString( //| symbol
-                        fontArial, "I", new Vector2(x2, 625), Color.Red);
-                    x2 += 10;
+                        fontArial, "I", new Vector2(nextAmmoPos, 625), Color.Red);
+                    nextAmmoPos += 10;
                 }
             }
             else //Draw a number
             {
                 OurGame.SpriteBatch.DrawString( //Clip Ammo
-                fontArial, weapon[player.CurrentWeapon].BulletsInClip.ToString(), new Vector2(x2 - 2, 623), Color.Black);
+                fontArial, weapon[player.CurrentWeapon].BulletsInClip.ToString(), new Vector2(nextAmmoPos - 2, 623), Color.Black);
                 OurGame.SpriteBatch.DrawString( //Clip Ammo
-                    fontArial, weapon[player.CurrentWeapon].BulletsInClip.ToString(), new Vector2(x2, 625), Color.Red);
+                    fontArial, weapon[player.CurrentWeapon].BulletsInClip.ToString(), new Vector2(nextAmmoPos, 625), Color.Red);
             }
 
             OurGame.SpriteBatch.DrawString( //Total Ammo
@@ -2307,12 +2306,12 @@ namespace ZombieHunter
 
                 foreach (BoundingSphere mesh in level.BoundSpheres)
                 {
-                    float? bleh = zomRay.Intersects(mesh);
-                    if (bleh.HasValue)
+                    float? meshHit = zomRay.Intersects(mesh);
+                    if (meshHit.HasValue)
                     {
-                        if (bleh < zomSceneResult)
+                        if (meshHit < zomSceneResult)
                         {
-                            zomSceneResult = (float)bleh;
+                            zomSceneResult = (float)meshHit;
                         }
                     }
                 }
@@ -2432,8 +2431,8 @@ namespace ZombieHunter
             }
             // The 3-unit sphere keeps zombies from stepping into the player. checkBorders uses the
             // same radius to push the player back.
-            BoundingSphere playBond = new BoundingSphere(player.Position, 3f);
-            if (zombie.BoundSphere.Intersects(playBond))
+            BoundingSphere playBound = new BoundingSphere(player.Position, 3f);
+            if (zombie.BoundSphere.Intersects(playBound))
             {
                 zombie.Position = zombie.PrevPosition;
                 zombie.SetBoundSphere();

@@ -32,7 +32,7 @@ namespace ZombieHunter
         SpriteFont fontArial;
 
         GraphicsDeviceManager graphics;
-        Texture2D gameOverSceenTextute;
+        Texture2D gameOverScreenTexture;
 
         private int yPos;
         private Random rand = new Random();
@@ -75,7 +75,7 @@ namespace ZombieHunter
 
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
 
-            gameOverSceenTextute = Content.Load<Texture2D>(@"Textures\GameOverScreen");
+            gameOverScreenTexture = Content.Load<Texture2D>(@"Textures\GameOverScreen");
             base.LoadContent();
         }
 

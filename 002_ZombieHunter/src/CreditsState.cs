@@ -16,7 +16,7 @@ namespace ZombieHunter
         private int scrollDelay = 0;
         private SpriteFont fontArial;
         private GraphicsDeviceManager graphics;
-        private Texture2D gameOverSceenTextute;
+        private Texture2D gameOverScreenTexture;
         private Texture2D letterBoxTexture;
         private float yPos;
 
@@ -114,7 +114,7 @@ namespace ZombieHunter
             GraphicsDevice device = base.GraphicsDevice;
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
 
-            gameOverSceenTextute = Content.Load<Texture2D>(@"Textures\GameOverScreen");
+            gameOverScreenTexture = Content.Load<Texture2D>(@"Textures\GameOverScreen");
             letterBoxTexture = Content.Load<Texture2D>(@"Textures\LetterBox");
 
             base.LoadContent();

@@ -269,7 +269,7 @@ namespace ZombieHunter
                     (viewport.Width - texture.Width) / 2,
                     (viewport.Height - texture.Height) / 2);
                 Vector2 offset = new Vector2(position.X + 90, position.Y + texture.Height / 2 - 50);
-                Vector2 newOffset2 = new Vector2(0, font.LineSpacing / 2);
+                Vector2 textOrigin = new Vector2(0, font.LineSpacing / 2);
                 Color fontColor;
 
                 float sizeVar = .8f;
@@ -293,8 +293,8 @@ namespace ZombieHunter
                     for (int i = 0; i < 3; i++)
                     {
                         Vector2 title = new Vector2(titleRowPositions[i], 280);
-                        OurGame.SpriteBatch.DrawString(font, titleRow[i], title, Color.Black, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
-                        OurGame.SpriteBatch.DrawString(font, titleRow[i], title, Color.White, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
+                        OurGame.SpriteBatch.DrawString(font, titleRow[i], title, Color.Black, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
+                        OurGame.SpriteBatch.DrawString(font, titleRow[i], title, Color.White, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
                     }
 
                     offset.Y = offset.Y + 20;
@@ -319,14 +319,14 @@ namespace ZombieHunter
                         {
                             fontColor = Color.White;
                         }
-                        OurGame.SpriteBatch.DrawString(font, entries.PlayerName[i], nameShadowOffset, Color.Black, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
-                        OurGame.SpriteBatch.DrawString(font, entries.PlayerName[i], offset, fontColor, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
+                        OurGame.SpriteBatch.DrawString(font, entries.PlayerName[i], nameShadowOffset, Color.Black, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
+                        OurGame.SpriteBatch.DrawString(font, entries.PlayerName[i], offset, fontColor, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
 
-                        OurGame.SpriteBatch.DrawString(font, "$" + entries.Score[i].ToString(), scoreShadowOffset, Color.Black, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
-                        OurGame.SpriteBatch.DrawString(font, "$" + entries.Score[i].ToString(), scorePositionAdjust, fontColor, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
+                        OurGame.SpriteBatch.DrawString(font, "$" + entries.Score[i].ToString(), scoreShadowOffset, Color.Black, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
+                        OurGame.SpriteBatch.DrawString(font, "$" + entries.Score[i].ToString(), scorePositionAdjust, fontColor, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
 
-                        OurGame.SpriteBatch.DrawString(font, entries.Level[i].ToString(), levelShadowOffset, Color.Black, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
-                        OurGame.SpriteBatch.DrawString(font, entries.Level[i].ToString(), levelPositionAdjust, fontColor, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
+                        OurGame.SpriteBatch.DrawString(font, entries.Level[i].ToString(), levelShadowOffset, Color.Black, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
+                        OurGame.SpriteBatch.DrawString(font, entries.Level[i].ToString(), levelPositionAdjust, fontColor, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
                         offset.Y = offset.Y + font.LineSpacing;
 
                     }
@@ -334,8 +334,8 @@ namespace ZombieHunter
                 else
                 {
                     Vector2 posShadow = new Vector2(offset.X - 1, offset.Y - 1);
-                    OurGame.SpriteBatch.DrawString(font, "Loading ...", posShadow, Color.Black, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
-                    OurGame.SpriteBatch.DrawString(font, "Loading ...", offset, Color.Blue, 0, newOffset2, sizeVar, SpriteEffects.None, 0.0f);
+                    OurGame.SpriteBatch.DrawString(font, "Loading ...", posShadow, Color.Black, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
+                    OurGame.SpriteBatch.DrawString(font, "Loading ...", offset, Color.Blue, 0, textOrigin, sizeVar, SpriteEffects.None, 0.0f);
                 }
 
 
@@ -345,7 +345,7 @@ namespace ZombieHunter
                 {
                     OurGame.SpriteBatch.DrawString(font, message,
                         new Vector2((GraphicsDevice.Viewport.Width /2 - font.MeasureString(message).X / 2) + 180, 650),
-                        Color.White, 0, newOffset2, fontscale, SpriteEffects.None, 0.0f);
+                        Color.White, 0, textOrigin, fontscale, SpriteEffects.None, 0.0f);
                 }
 
                 OurGame.SpriteBatch.End();

@@ -243,36 +243,36 @@ namespace ZombieHunter
             {
                 case 2:
 
-                    string s = "";
+                    string invertYString = "";
 
                     switch (OurGame.invertYAxis)
                     {
                         case 1:
-                            s = "Non Inverted";
+                            invertYString = "Non Inverted";
                             break;
                         case -1:
-                            s = "Inverted";
+                            invertYString = "Inverted";
                             break;
                         default:
-                            s = "";
+                            invertYString = "";
                             break;
                     }
 
-                    OurGame.SpriteBatch.DrawString(OurGame.shlopFont, s, new Vector2(x, yPos), Color.Yellow);
+                    OurGame.SpriteBatch.DrawString(OurGame.shlopFont, invertYString, new Vector2(x, yPos), Color.Yellow);
                     break;
 
                 case 1:
-                    string x2 = "";
+                    string autoReloadString = "";
                     if (OurGame.autoReload)
                     {
-                        x2 = "On";
+                        autoReloadString = "On";
                     }
                     else
                     {
-                        x2 = "Off";
+                        autoReloadString = "Off";
                     }
 
-                    OurGame.SpriteBatch.DrawString(OurGame.shlopFont, x2, new Vector2(x, yPos), Color.Yellow);
+                    OurGame.SpriteBatch.DrawString(OurGame.shlopFont, autoReloadString, new Vector2(x, yPos), Color.Yellow);
                     break;
 
                 case 3:

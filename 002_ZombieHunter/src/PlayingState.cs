@@ -120,7 +120,7 @@ namespace ZombieHunter
         private Model boltRifleModel;
         private Model semiRifleModel;
         private Model shotgunModel;
-        private Model assaultRifleMode;
+        private Model assaultRifleModel;
         private Model revolverModel;
         private Model[] pickupItemModels;
         private bool powerUpThisLevel;
@@ -192,7 +192,7 @@ namespace ZombieHunter
         Texture2D scopeFullTexture;
         Texture2D damageIndText;
         Texture2D gameOverText;
-        Texture2D muzzlFlashTexture;
+        Texture2D muzzleFlashTexture;
         Texture2D knifeTexture;
         Texture2D healthBarTexture;
         Texture2D healthBarOutlineTexture;
@@ -561,7 +561,7 @@ namespace ZombieHunter
             scopeFullTexture = Content.Load<Texture2D>(@"Textures\ScopeFull");
             damageIndText = Content.Load<Texture2D>(@"Textures\DamageInd");
             gameOverText = Content.Load<Texture2D>(@"Textures\GameOverBanner");
-            muzzlFlashTexture = Content.Load<Texture2D>(@"Textures\Flash");
+            muzzleFlashTexture = Content.Load<Texture2D>(@"Textures\Flash");
             knifeTexture = Content.Load<Texture2D>(@"Textures\Knife3");
             healthBarTexture = Content.Load<Texture2D>(@"Textures\HealthBar2");
             healthBarOutlineTexture = Content.Load<Texture2D>(@"Textures\HealthBarOutline");
@@ -575,7 +575,7 @@ namespace ZombieHunter
             pistolModel = Content.Load<Model>(@"Models/WHandgun2");
             boltRifleModel = Content.Load<Model>(@"Models/BoltRifle-Scope");
             semiRifleModel = Content.Load<Model>(@"Models/BoltRifle");
-            assaultRifleMode = Content.Load<Model>(@"Models/ARifle2");
+            assaultRifleModel = Content.Load<Model>(@"Models/ARifle2");
             shotgunModel = Content.Load<Model>(@"Models/PumpShotgun");
             revolverModel = Content.Load<Model>(@"Models/S38-4");
 
@@ -592,7 +592,7 @@ namespace ZombieHunter
             // eighth is headshot damage.
             weapon[0] = new Weapon(25, 100, 10, "9mm Pistol", pistolModel, 5, "fletcher_02", 100, false);
             weapon[1] = new Weapon(75, 150, 6, "Bolt Action Rifle", boltRifleModel, 180, "boltFire_Reload", 300, false);
-            weapon[2] = new Weapon(50, 105, 25, "Assault Rifle", assaultRifleMode, 5, "fletcher_02", 1000, true);
+            weapon[2] = new Weapon(50, 105, 25, "Assault Rifle", assaultRifleModel, 5, "fletcher_02", 1000, true);
             weapon[3] = new Weapon(25, 100, 8, "Pump Shotgun", shotgunModel, 66, "shotgunFire_Pump", 500, false);
             weapon[4] = new Weapon(45, 125, 7, "Semi-Auto Rifle", semiRifleModel, 5, "fletcher_02", 400, false);
             weapon[5] = new Weapon(100, 150, 5, ".38 Revolver", revolverModel, 5, "fletcher_02", 300, false);
@@ -728,7 +728,7 @@ namespace ZombieHunter
             // which allows the next swing.
             if (Input.WasPressed(PlayerIndexInControl.Value, Buttons.RightStick, Keys.F, out playerIndex) && knifeTimer < 0)
             {
-                meleAttack();
+                meleeAttack();
             }
 
             #endregion
@@ -1080,7 +1080,7 @@ namespace ZombieHunter
         /// Melee swing: hits at most one live zombie within 5 units along the view ray. It deals 30
         /// damage and knocks the zombie back.
         /// </summary>
-        private void meleAttack()
+        private void meleeAttack()
         {
             Ray ray = new Ray(player.Position, GetCameraDirection());
             OurGame.sound.Play("Whoosh2");
@@ -1203,9 +1203,9 @@ namespace ZombieHunter
 
 
                     // Picks Walk1 or Walk2 (index 1 or 2).
-                    int rannum = rand.Next(2) + 1;
+                    int random = rand.Next(2) + 1;
 
-                    AnimationClip clip = skinningData.AnimationClips[animations[rannum]];
+                    AnimationClip clip = skinningData.AnimationClips[animations[random]];
 
                     zombie.AnimationPlayer.StartClip(clip);
 
@@ -1220,11 +1220,11 @@ namespace ZombieHunter
             }
 
             int numZombies = zombies.Count;
-            int descision = rand.Next(4);
+            int zombieModelIndex = rand.Next(4);
 
             // A new zombie gets one of the 4 models at random and goes straight to a spawn point,
             // without the visibility retry used for recycled ones.
-            zombies.Add(new Creature(zombieModels[descision], bloodModel, this.Level));
+            zombies.Add(new Creature(zombieModels[zombieModelIndex], bloodModel, this.Level));
             zombies[numZombies].IsAlive = true;
             zombies[numZombies].NewAnimation = true;
             zombies[numZombies].Rotation = new Vector3(rand.Next(360), 0, 0);
@@ -1234,8 +1234,8 @@ namespace ZombieHunter
         private void AddZombie(Vector3 pos)
         {
             int numZombies = zombies.Count;
-            int descision = rand.Next(4);
-            zombies.Add(new Creature(zombieModels[descision], bloodModel, this.Level));
+            int zombieModelIndex = rand.Next(4);
+            zombies.Add(new Creature(zombieModels[zombieModelIndex], bloodModel, this.Level));
             zombies[numZombies].IsAlive = true;
             zombies[numZombies].NewAnimation = true;
             zombies[numZombies].Rotation = new Vector3(rand.Next(360), 0, 0);
@@ -1502,13 +1502,13 @@ namespace ZombieHunter
 
         private void drawHUD(GameTime gTime)
         {
-            int nextHudOHeight = 40;
-            int nextHudTHeight = 40;
+            int leftTextY = 40;
+            int rightTextY = 40;
 
             //health
 
-            OurGame.SpriteBatch.DrawString(fontArial, "Health", new Vector2(98, nextHudOHeight - 2), Color.Black);
-            OurGame.SpriteBatch.DrawString(fontArial, "Health", new Vector2(100, nextHudOHeight), Color.Red);
+            OurGame.SpriteBatch.DrawString(fontArial, "Health", new Vector2(98, leftTextY - 2), Color.Black);
+            OurGame.SpriteBatch.DrawString(fontArial, "Health", new Vector2(100, leftTextY), Color.Red);
             Color barColor;
             if (player.Health >= 50)
                 barColor = Color.Green;
@@ -1519,24 +1519,24 @@ namespace ZombieHunter
             // The bar is 200 pixels at 100 health and is cut from the left. Example: 40 health
             // gives an 80-pixel yellow bar.
             Rectangle healthRect = new Rectangle(0, 0, (int)(200 * ((float)player.Health / 100)), 30);
-            Rectangle healthPos = new Rectangle(100, nextHudOHeight += 45, (int)(200 * ((float)player.Health / 100)), 30);
+            Rectangle healthPos = new Rectangle(100, leftTextY += 45, (int)(200 * ((float)player.Health / 100)), 30);
             OurGame.SpriteBatch.Draw(healthBarTexture, healthPos, healthRect, barColor);
             OurGame.SpriteBatch.Draw(healthBarOutlineTexture,
-            new Vector2(100, nextHudOHeight),
+            new Vector2(100, leftTextY),
             barColor);
-            nextHudOHeight += 40;
+            leftTextY += 40;
 
             //remaining kills
-            OurGame.SpriteBatch.DrawString(fontArial, "Remaining Kills: " + (level.ZombiesForNextLevel - hit), new Vector2(98, nextHudOHeight - 2), Color.Black);
-            OurGame.SpriteBatch.DrawString(fontArial, "Remaining Kills: " + (level.ZombiesForNextLevel - hit), new Vector2(100, nextHudOHeight), Color.Red);
-            nextHudOHeight += 40;
+            OurGame.SpriteBatch.DrawString(fontArial, "Remaining Kills: " + (level.ZombiesForNextLevel - hit), new Vector2(98, leftTextY - 2), Color.Black);
+            OurGame.SpriteBatch.DrawString(fontArial, "Remaining Kills: " + (level.ZombiesForNextLevel - hit), new Vector2(100, leftTextY), Color.Red);
+            leftTextY += 40;
 
             //bounty
-            OurGame.SpriteBatch.DrawString(fontArial, "Bounty Earned", new Vector2(898, nextHudTHeight - 2), Color.Black);
-            OurGame.SpriteBatch.DrawString(fontArial, "Bounty Earned", new Vector2(900, nextHudTHeight), Color.Red);
-            nextHudTHeight += 40;
-            OurGame.SpriteBatch.DrawString(fontArial, "$" + player.Bounty, new Vector2(938, nextHudTHeight - 2), Color.Black);
-            OurGame.SpriteBatch.DrawString(fontArial, "$" + player.Bounty, new Vector2(940, nextHudTHeight), Color.Red);
+            OurGame.SpriteBatch.DrawString(fontArial, "Bounty Earned", new Vector2(898, rightTextY - 2), Color.Black);
+            OurGame.SpriteBatch.DrawString(fontArial, "Bounty Earned", new Vector2(900, rightTextY), Color.Red);
+            rightTextY += 40;
+            OurGame.SpriteBatch.DrawString(fontArial, "$" + player.Bounty, new Vector2(938, rightTextY - 2), Color.Black);
+            OurGame.SpriteBatch.DrawString(fontArial, "$" + player.Bounty, new Vector2(940, rightTextY), Color.Red);
 
             #region "Simon says +$50"
 
@@ -1545,13 +1545,13 @@ namespace ZombieHunter
             if (pointsTimer > 0)
             {
                 float x = MathHelper.Lerp(600, 940, (60 - pointsTimer) / 60f);
-                float y = MathHelper.Lerp(360, nextHudTHeight, (60 - pointsTimer) / 60f);
+                float y = MathHelper.Lerp(360, rightTextY, (60 - pointsTimer) / 60f);
                 OurGame.SpriteBatch.DrawString(fontArial, "$" + pointsAdded, new Vector2(x, y), Color.White);
             }
 
             #endregion
 
-            nextHudOHeight += 40;
+            leftTextY += 40;
 		
 				
             #region "Save a Survivor"
@@ -1576,7 +1576,7 @@ namespace ZombieHunter
 
             #region "Bottom Left Text Strings"
 
-            nextHudOHeight += 20;
+            leftTextY += 20;
             OurGame.SpriteBatch.DrawString(fontArial, "Level: " + this.Level, new Vector2(98, 623), Color.Black);
             OurGame.SpriteBatch.DrawString(fontArial, "Level: " + this.Level, new Vector2(100, 625), Color.Red);
 
@@ -1901,23 +1901,23 @@ namespace ZombieHunter
             {
                 if (zombie.Chasing == true)
                 {
-                    SkinningData skidat = zombie.Model.Tag as SkinningData;
-                    if (skidat == null)
+                    SkinningData skinningData = zombie.Model.Tag as SkinningData;
+                    if (skinningData == null)
                         throw new InvalidOperationException
                             ("This model does not contain a SkinningData tag.");
 
-                    AnimationClip clip = skidat.AnimationClips[animations[6]];
+                    AnimationClip clip = skinningData.AnimationClips[animations[6]];
 
                     zombie.AnimationPlayer.StartClip(clip);
                 }
                 else
                 {
-                    SkinningData skidat = zombie.Model.Tag as SkinningData;
-                    if (skidat == null)
+                    SkinningData skinningData = zombie.Model.Tag as SkinningData;
+                    if (skinningData == null)
                         throw new InvalidOperationException
                             ("This model does not contain a SkinningData tag.");
 
-                    AnimationClip clip = skidat.AnimationClips[animations[1]];
+                    AnimationClip clip = skinningData.AnimationClips[animations[1]];
 
 
 
@@ -2635,12 +2635,12 @@ namespace ZombieHunter
             }
             else
             {
-                int[] ranmod = { 45, 60, 70 };
+                int[] numZombies = { 45, 60, 70 };
                 // From level 3 the kill target cycles by Level % 3: level 3 needs 45, level 4
                 // needs 60, level 5 needs 70, level 6 needs 45 again. Five extra zombies spawn
                 // beyond the target.
-                level.ZombiesForNextLevel = ranmod[this.Level % 3];
-                level.TotalZombies = ranmod[this.Level % 3] + 5;
+                level.ZombiesForNextLevel = numZombies[this.Level % 3];
+                level.TotalZombies = numZombies[this.Level % 3] + 5;
             }
             powerUpThisLevel = false;
             powerUp.IsActive = false;

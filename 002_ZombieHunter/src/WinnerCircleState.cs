@@ -20,7 +20,7 @@ namespace ZombieHunter
 
         private GraphicsDeviceManager graphics;
 
-        private Texture2D gameOverSceenTextute;
+        private Texture2D gameOverScreenTexture;
 
         private int yPos;
 
@@ -55,7 +55,7 @@ namespace ZombieHunter
 
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
 
-            gameOverSceenTextute = Content.Load<Texture2D>(@"Textures\GameOverScreen");
+            gameOverScreenTexture = Content.Load<Texture2D>(@"Textures\GameOverScreen");
 
             base.LoadContent();
         }
