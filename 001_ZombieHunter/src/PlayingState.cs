@@ -186,7 +186,7 @@ namespace ZombieHunter
             pickupPoints = new List<Vector3[]>();
             survivorPoints = new List<Vector3[]>();
 
-            // One teleporter point per level, found with (Level - 1) % 9 in Draw and
+            // One teleporter point per level, found with (Level - 1) % maxLevels in Draw and
             // UpdateTeleporter, so the order must follow the level order.
             teleportPoints = new Vector3[] {
                 new Vector3(64.8f, 2, -31.7f), //Demonic Path
@@ -478,7 +478,7 @@ namespace ZombieHunter
             fontArial = fontShlop;
 
             // Load the background and character models.
-            dungeonModel = new Model[9];
+            dungeonModel = new Model[maxLevels];
             // The level files are loaded into shuffled slots. Level 1 uses slot 0, which is loaded
             // from the Lvl8 file.
             dungeonModel[6] = Content.Load<Model>("Models\\NewBigDungeonDecoLvl1");
@@ -1195,7 +1195,7 @@ namespace ZombieHunter
                                 throw new InvalidOperationException
                                     ("This model does not contain a SkinningData tag.");
 
-                            AnimationClip clip = skinningData.AnimationClips[animations[3]];
+                            AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationType.Die1]];
                             zom.AnimationPlayer.StartClip(clip);
                             // This uses the same 25-slot blood pool ring as gunfire kills.
                             pool[poolCounter].Position = zom.Position;
@@ -1436,9 +1436,7 @@ namespace ZombieHunter
                 DrawObject(powerUp.Model, ref world, OurGame.Camera.Projection, OurGame.Camera.View, false);
             }
 
-            // The % 9 must match maxLevels, because UpdateTeleporter finds the same point with
-            // maxLevels.
-            Matrix teleworld = Matrix.CreateTranslation(teleportPoints[(Level - 1) % 9] + new Vector3(0, -2.1f, 0));
+            Matrix teleworld = Matrix.CreateTranslation(teleportPoints[(Level - 1) % maxLevels] + new Vector3(0, -2.1f, 0));
             DrawSkinnedObject(gameTime, teleporter, teleworld, OurGame.Camera.Projection, OurGame.Camera.View);
 
             foreach (AmmoDrop ammo in droppedAmmo)
@@ -2130,9 +2128,9 @@ namespace ZombieHunter
                         throw new InvalidOperationException
                             ("This model does not contain a SkinningData tag.");
 
-                    // AnimationsOptions must list its members in the same order as the animations
+                    // AnimationType must list its members in the same order as the animations
                     // array, because the enum value is used as the index.
-                    AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationsOptions.Run1]];
+                    AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationType.Run1]];
                     zombie.AnimationPlayer.StartClip(clip);
                 }
                 else if (zombie.IsShooting)
@@ -2142,7 +2140,7 @@ namespace ZombieHunter
                         throw new InvalidOperationException
                             ("This model does not contain a SkinningData tag.");
 
-                    AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationsOptions.Shooting]];
+                    AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationType.Shooting]];
                     zombie.AnimationPlayer.StartClip(clip);
                 }
                 else
@@ -2152,7 +2150,7 @@ namespace ZombieHunter
                         throw new InvalidOperationException
                             ("This model does not contain a SkinningData tag.");
 
-                    AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationsOptions.Walk1]];
+                    AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationType.Walk1]];
                     zombie.AnimationPlayer.StartClip(clip);
                 }
 
@@ -2180,7 +2178,7 @@ namespace ZombieHunter
                             throw new InvalidOperationException
                                 ("This model does not contain a SkinningData tag.");
 
-                        AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationsOptions.Run1]];
+                        AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationType.Run1]];
                         zombie.AnimationPlayer.StartClip(clip);
 
 
@@ -2279,7 +2277,7 @@ namespace ZombieHunter
                         throw new InvalidOperationException
                             ("This model does not contain a SkinningData tag.");
 
-                    AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationsOptions.Run1]];
+                    AnimationClip clip = skinningData.AnimationClips[animations[(int)AnimationType.Run1]];
                     // The run clip is restarted only when it is not already playing. Restarting it
                     // every frame would pin the animation to its first frame.
                     if (!clip.Equals(zombie.AnimationPlayer.CurrentClip))

@@ -514,7 +514,7 @@ namespace ZombieHunter
             // Models
             #region "Dungeon Models"
 
-            dungeonModel = new Model[9];
+            dungeonModel = new Model[maxLevels];
             dungeonModel[0] = Content.Load<Model>(@"Models\NewBigDungeonDecoLvl1");
             dungeonModel[1] = Content.Load<Model>(@"Models\NewBigDungeonDecoLvl2");
             dungeonModel[2] = Content.Load<Model>(@"Models\NewBigDungeonDecoLvl3");

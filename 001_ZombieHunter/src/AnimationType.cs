@@ -1,10 +1,10 @@
 namespace ZombieHunter
 {
-    #region Enum AnimationsOptions
+    #region Enum AnimationType
     /// <summary>
     /// Animation clips a character can play; order matters if values index clip tables.
     /// </summary>
-    public enum AnimationsOptions
+    public enum AnimationType
     {
         Idle,
         Walk1,
