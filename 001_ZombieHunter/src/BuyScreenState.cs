@@ -24,8 +24,6 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            GraphicsDevice device = GraphicsDevice;
-
 	    backgroundTexture = Content.Load<Texture2D>(@"Textures\BuyScreen");
 	    fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
 

@@ -30,10 +30,6 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            // Attempt to find the previously registered GraphicsDevice  
-            // service. It is registered automatically in BaseGameState.
-            GraphicsDevice myDevice = GraphicsDevice;
-            
             //Load the fonts and other resources
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
             backgroundTexture = Content.Load<Texture2D>(@"Textures\GameAdvert");

@@ -460,11 +460,10 @@ namespace ZombieHunter
         #region Content
         protected override void LoadContent()
         {
-            GraphicsDevice device = GraphicsDevice;
             // The crosshair's top-left corner is shifted 32 pixels up and left of the screen
             // centre.
-            crossX = (int)(GraphicsDevice.Viewport.Width / 2) - 32;
-            crossY = (int)(GraphicsDevice.Viewport.Height / 2) - 32;
+            crossX = GraphicsDevice.Viewport.Width / 2 - 32;
+            crossY = GraphicsDevice.Viewport.Height / 2 - 32;
 
             screenCenter = new Vector2(
                 GraphicsDevice.Viewport.Width / 2,
@@ -1264,7 +1263,7 @@ namespace ZombieHunter
                     zom.Reset(this.Level);
                     zombies[i].IsAlive = true;
                     zombies[i].NewAnimation = true;    
-                    zombies[i].Rotation = new Vector3((float)rand.Next(360), 0, 0);
+                    zombies[i].Rotation = new Vector3(rand.Next(360), 0, 0);
                     
                     Vector3 randomSpot = (Vector3)spawnPoints[(Level - 1) % maxLevels].GetValue(rand.Next(spawnPoints[(Level - 1) % maxLevels].Length));
                     BoundingSphere boundBox = new BoundingSphere(randomSpot, .5f);
@@ -1306,7 +1305,7 @@ namespace ZombieHunter
             zombies.Add(new Creature(zombieModels[zombieModelIndex], bloodModel, Level));
             zombies[count].IsAlive = true;
             zombies[count].NewAnimation = true;
-            zombies[count].Rotation = new Vector3((float)rand.Next(360), 0, 0);
+            zombies[count].Rotation = new Vector3(rand.Next(360), 0, 0);
             // New zombies skip the off-screen search, so they can appear in view.
             zombies[count].Position =  (Vector3)spawnPoints[(Level -1) % maxLevels].GetValue(rand.Next(spawnPoints[(Level - 1) % maxLevels].Length));
         }
@@ -1321,7 +1320,7 @@ namespace ZombieHunter
             zombies.Add(new Creature(zombieModels[zombieModelIndex], bloodModel, Level));
             zombies[count].IsAlive = true;
             zombies[count].NewAnimation = true;
-            zombies[count].Rotation = new Vector3((float)rand.Next(360), 0, 0);
+            zombies[count].Rotation = new Vector3(rand.Next(360), 0, 0);
             zombies[count].Position = pos;
         }
 
@@ -1463,7 +1462,7 @@ namespace ZombieHunter
                 foreach (Creature zomb in zombies)
                 {
                     Matrix bulletWorld =
-                            Matrix.CreateScale((float)zomb.HeadSphere.Radius) *
+                            Matrix.CreateScale(zomb.HeadSphere.Radius) *
                         Matrix.CreateTranslation(zomb.HeadSphere.Center);
                     DrawObject(bulletModel, ref bulletWorld, OurGame.Camera.Projection, OurGame.Camera.View, false);
                 }
@@ -1666,9 +1665,9 @@ namespace ZombieHunter
             {
                 int t = 60;
                 float x = MathHelper.Lerp(600, 940, 
-                    ((float)t - (float)pointsTimer) / (float)t );
+                    (t - pointsTimer) / (float)t );
                 float y = MathHelper.Lerp(360, rightTextY, 
-                    ((float)t - (float)pointsTimer) / (float)t  );
+                    (t - pointsTimer) / (float)t  );
                 OurGame.SpriteBatch.DrawString( //points added
                     fontArial, pointsAdded.ToString(), new Vector2(x, y), Color.White);
             }
@@ -2038,7 +2037,6 @@ namespace ZombieHunter
         #region ENEMIES - UPDATES
         private void UpdateEnemies()
         {
-            Vector3 startPos = Vector3.Zero;
             List<Creature> zombiesDead = new List<Creature>();
             BoundingSphere playBound = new BoundingSphere(player.Position, 2f);
 
@@ -3166,7 +3164,7 @@ namespace ZombieHunter
             if (scopeView)
             {
                 float aspectRatio = (float)GraphicsDevice.Viewport.Width /
-                    (float)(GraphicsDevice.Viewport.Height);
+                    GraphicsDevice.Viewport.Height;
                 Matrix.CreatePerspectiveFieldOfView(MathHelper.Pi / 10f, aspectRatio,
                     0.1f, 1000.0f, out projectionMatrix);
                 OurGame.Camera.SpinRate = 0.14f;
@@ -3177,7 +3175,7 @@ namespace ZombieHunter
                 if (player.CurrentWeapon != 3)
                 {
                     float aspectRatio = (float)GraphicsDevice.Viewport.Width /
-                        (float)(GraphicsDevice.Viewport.Height);
+                        GraphicsDevice.Viewport.Height;
                     Matrix.CreatePerspectiveFieldOfView(MathHelper.Pi / 6f, aspectRatio,
                         0.1f, 200.0f, out projectionMatrix);
                     OurGame.Camera.Projection = projectionMatrix;
@@ -3205,7 +3203,7 @@ namespace ZombieHunter
             else
             {
                 float aspectRatio = (float)GraphicsDevice.Viewport.Width /
-                (float)(GraphicsDevice.Viewport.Height);
+                GraphicsDevice.Viewport.Height;
                 // The 150-unit far plane matches the fog end used in DrawObject, so geometry is
                 // fully fogged before it is clipped.
                 Matrix.CreatePerspectiveFieldOfView(MathHelper.Pi / weapon[player.CurrentWeapon].ZoomFactor,

@@ -97,10 +97,6 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            // Attempt to find the previously registered GraphicsDevice  
-            // service. It is registered automatically in BaseGameState.
-            GraphicsDevice myDevice = GraphicsDevice;
-
             // Create a new SpriteBatch for this state to use.
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
@@ -122,7 +118,7 @@ namespace ZombieHunter
 			
 
 			Viewport vp = OurGame.GraphicsDevice.Viewport ;
-			ratio = (float)vp.Width / (float)
+			ratio = (float)vp.Width /
 				OurGame.GraphicsDevice.Viewport.Height ;
 			
 			// The far plane of 150 matches FogEnd in DrawObject, so geometry is fully fogged
@@ -141,7 +137,7 @@ namespace ZombieHunter
 
         public override void Update(GameTime gameTime)
         {
-            OurGame.sound.SetVolume("Music", (float)OurGame.musicVolume / 10.0f);
+            OurGame.sound.SetVolume("Music", OurGame.musicVolume / 10.0f);
             if (!OurGame.sound.IsPlaying("ZombieMarch"))
             {
                 OurGame.sound.Play("ZombieMarch");
@@ -209,13 +205,13 @@ namespace ZombieHunter
             }
 
             // we're basically looking where something is, then adding the vectors to the camera so it will rotate around different parts of the map.
-			float xLerp = MathHelper.Lerp(cameraKeys[key - 1].Position.X, cameraKeys[key].Position.X, ((float)frameOffset / 120f));
-            float zLerp = MathHelper.Lerp(cameraKeys[key - 1].Position.Z, cameraKeys[key].Position.Z, ((float)frameOffset / 120f));
+			float xLerp = MathHelper.Lerp(cameraKeys[key - 1].Position.X, cameraKeys[key].Position.X, (frameOffset / 120f));
+            float zLerp = MathHelper.Lerp(cameraKeys[key - 1].Position.Z, cameraKeys[key].Position.Z, (frameOffset / 120f));
 
-            float yawLerp = MathHelper.Lerp(prevCamAngle.X, cameraKeys[key].LookAt.X, ((float)frameOffset / 120f));
+            float yawLerp = MathHelper.Lerp(prevCamAngle.X, cameraKeys[key].LookAt.X, (frameOffset / 120f));
             // frameOffset++ is post-incremented here, after the other three lerps have used the
             // same value, so all four use one fraction per frame.
-            float pitchLerp = MathHelper.Lerp(prevCamAngle.Y, cameraKeys[key].LookAt.Y, ((float)frameOffset++ / 120f));
+            float pitchLerp = MathHelper.Lerp(prevCamAngle.Y, cameraKeys[key].LookAt.Y, (frameOffset++ / 120f));
 
             OurGame.Camera.Position = new Vector3(xLerp, 3.0f, zLerp);
             OurGame.Camera.cameraYaw = yawLerp;

@@ -71,8 +71,6 @@ namespace ZombieHunter
         /// </summary>
         protected override void LoadContent()
         {
-            GraphicsDevice device = GraphicsDevice;
-
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
 
             gameOverScreenTexture = Content.Load<Texture2D>(@"Textures\GameOverScreen");

@@ -32,8 +32,6 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            GraphicsDevice device = this.GraphicsDevice;
-
             backgroundTexture = Content.Load<Texture2D>(@"Textures\BuyScreen");
 
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");

@@ -26,7 +26,6 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            GraphicsDevice device = base.GraphicsDevice;
             fontArial = Content.Load<SpriteFont>(@"Fonts\ShlopFont");
             controlScreenTexture = Content.Load<Texture2D>(@"Textures\ControlScreen");
 

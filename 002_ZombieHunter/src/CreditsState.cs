@@ -111,7 +111,6 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            GraphicsDevice device = base.GraphicsDevice;
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
 
             gameOverScreenTexture = Content.Load<Texture2D>(@"Textures\GameOverScreen");

@@ -498,8 +498,6 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            GraphicsDevice device = GraphicsDevice;
-
             // Offsets by 32 so a 64-pixel crosshair sits centred on the screen.
             crossX = ((base.GraphicsDevice.Viewport.Width / 2) - 32);
             crossY = ((base.GraphicsDevice.Viewport.Height / 2) - 32);
@@ -2483,7 +2481,7 @@ namespace ZombieHunter
             if (scopeView)
             {
                 float aspectRatio = (float)GraphicsDevice.Viewport.Width /
-               (float)OurGame.GraphicsDevice.Viewport.Height;
+               OurGame.GraphicsDevice.Viewport.Height;
                 Matrix newProj;
                 // The scope narrows the FOV to π/10 (22.5°) and slows turning.
                 Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4 / 2.5f, aspectRatio,
@@ -2498,7 +2496,7 @@ namespace ZombieHunter
                 if (player.CurrentWeapon != 3)
                 {
                     float aspectRatio = (float)GraphicsDevice.Viewport.Width /
-                       (float)OurGame.GraphicsDevice.Viewport.Height;
+                       OurGame.GraphicsDevice.Viewport.Height;
                     Matrix newProj;
                     Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4 / 1.5f, aspectRatio,
                         0.1f, 200, out newProj);
@@ -2521,7 +2519,7 @@ namespace ZombieHunter
             else
             {
                 float aspectRatio = (float)GraphicsDevice.Viewport.Width /
-                (float)OurGame.GraphicsDevice.Viewport.Height;
+                OurGame.GraphicsDevice.Viewport.Height;
                 Matrix newProj;
                 // Hip-fire FOV is π divided by the weapon's ZoomFactor.
                 Matrix.CreatePerspectiveFieldOfView(MathHelper.Pi / weapon[player.CurrentWeapon].ZoomFactor, aspectRatio,

@@ -51,8 +51,6 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            GraphicsDevice device = this.GraphicsDevice;
-
             fontArial = Content.Load<SpriteFont>(@"Fonts\ArialFont");
 
             gameOverScreenTexture = Content.Load<Texture2D>(@"Textures\GameOverScreen");
