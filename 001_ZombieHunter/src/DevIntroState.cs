@@ -105,8 +105,7 @@ namespace ZombieHunter
 
 				// colorValue drops by 44 per frame and is clamped at 0, but it is not used in
 				// drawing.
-				colorValue -= 2;
-				colorValue -= 42;
+				colorValue -= 44;
 				if (colorValue < 0)
 					colorValue = 0;
 			}

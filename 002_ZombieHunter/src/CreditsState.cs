@@ -10,14 +10,14 @@ namespace ZombieHunter
     // A game state that rolls the story credits.
     public sealed class CreditsState : BaseGameState, ICreditsState
     {
-        /// <summary>
-        /// Credits roll from yPos 520 up to -2400, then wrap back to 520.
-        /// </summary>
         private int scrollDelay = 0;
         private SpriteFont fontArial;
         private GraphicsDeviceManager graphics;
         private Texture2D gameOverScreenTexture;
         private Texture2D letterBoxTexture;
+        /// <summary>
+        /// Credits roll from yPos 520 up to -2400, then wrap back to 520.
+        /// </summary>
         private float yPos;
 
         string[] credits = new string[] 
