@@ -10,7 +10,7 @@ namespace ZombieHunter
     public sealed class ControlScreenState : BaseGameState, IControlScreenState
     {
 
-        private SpriteFont fontArial;
+        private SpriteFont fontShlop;
         private Texture2D controlScreenTexture;
        
 
@@ -26,7 +26,7 @@ namespace ZombieHunter
 
         protected override void LoadContent()
         {
-            fontArial = Content.Load<SpriteFont>(@"Fonts\ShlopFont");
+            fontShlop = Content.Load<SpriteFont>(@"Fonts\ShlopFont");
             controlScreenTexture = Content.Load<Texture2D>(@"Textures\ControlScreen");
 
             base.LoadContent();
